@@ -1,0 +1,15 @@
+namespace IQ_AUDIO_OUT
+{
+    internal static class ApplicationConfiguration
+    {
+        /// <summary>
+        ///  Initializes application configuration.
+        /// </summary>
+        public static void Initialize()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.SetHighDpiMode(HighDpiMode.SystemAware);
+        }
+    }
+}
