@@ -6,11 +6,11 @@ public class IqSignalProviderTests
     // At 8000 Hz a 2000 Hz tone advances a quarter turn each frame.
     private static IqSignalProvider Signal() => new(8000) { Frequency = 2000, Level = -20, IQBalance = 100 };
 
-    private static float[] Read(IqSignalProvider signal, int frames)
+    private static double[] Read(IqSignalProvider signal, int frames)
     {
         var buffer = new float[frames * 2];
         Assert.Equal(buffer.Length, signal.Read(buffer, 0, buffer.Length));
-        return buffer;
+        return buffer.Select(v => Math.Round(v, 5)).ToArray();
     }
 
     [Fact]
@@ -25,7 +25,7 @@ public class IqSignalProviderTests
         var first = Read(signal, 2);
         var next = Read(signal, 1);
 
-        Assert.Equal(new[] { 0.2, -0.15, 0.1, -0.2, 0.0, -0.25 }, first.Concat(next).Select(v => Math.Round(v, 5)));
+        Assert.Equal(new[] { 0.2, -0.15, 0.1, -0.2, 0.0, -0.25 }, first.Concat(next));
     }
 
     [Fact]
@@ -37,12 +37,12 @@ public class IqSignalProviderTests
         signal.IQPhase = 90;
 
         signal.MuteI = true;
-        Assert.Equal(new[] { 0.0, 0.05 }, Read(signal, 1).Select(v => Math.Round(v, 5)));
+        Assert.Equal(new[] { 0.0, 0.05 }, Read(signal, 1));
         signal.MuteI = false;
         signal.SwapIQ = true;
-        Assert.Equal(new[] { 0.05, 0.1 }, Read(signal, 1).Select(v => Math.Round(v, 5)));
+        Assert.Equal(new[] { 0.05, 0.1 }, Read(signal, 1));
         signal.MuteQ = true;
-        Assert.Equal(new[] { 0.0, 0.1 }, Read(signal, 1).Select(v => Math.Round(v, 5)));
+        Assert.Equal(new[] { 0.0, 0.1 }, Read(signal, 1));
     }
 
     [Fact]
@@ -52,7 +52,7 @@ public class IqSignalProviderTests
         var down = Signal();
         down.Frequency = -2000;
 
-        Assert.Equal(new[] { 0.0, 0.1 }, Read(up, 2).Skip(2).Select(v => Math.Round(v, 5)));
-        Assert.Equal(new[] { 0.0, -0.1 }, Read(down, 2).Skip(2).Select(v => Math.Round(v, 5)));
+        Assert.Equal(new[] { 0.0, 0.1 }, Read(up, 2).Skip(2));
+        Assert.Equal(new[] { 0.0, -0.1 }, Read(down, 2).Skip(2));
     }
 }
