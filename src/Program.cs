@@ -221,11 +221,12 @@ namespace IQ_AUDIO_OUT
         if (c is ComboBox cb)
         {
             // The position is stored, not the device name, so if the device order changes,
-            // whichever device now sits at that index is selected.
+            // whichever device now sits at that index is selected. With no device the list is
+            // empty and the clamp gives -1, nothing selected.
             cb.SelectedIndex =
-                Math.Max(
-                    0,
-                    Math.Min(cb.Items.Count - 1,
+                Math.Min(
+                    cb.Items.Count - 1,
+                    Math.Max(0,
                              GetInt("OutputDeviceIndex", 0)));
         }
     });

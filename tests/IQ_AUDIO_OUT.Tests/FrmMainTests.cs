@@ -58,6 +58,12 @@ public class FrmMainTests
         Assert.Equal(0, Find<ComboBox>(form, "CmbOutputDevices").SelectedIndex);
         Assert.Equal(20000, Find<TrackBar>(form, "TbrFrequency").Value);
         Assert.Equal(50, Find<TrackBar>(form, "TbrIQBalance").Value);
+
+        // No output device present: the empty list loads with nothing selected.
+        using var noDevices = new Form();
+        noDevices.Controls.Add(new ComboBox { Name = "CmbOutputDevices" });
+        new SettingsManager().LoadForm(noDevices);
+        Assert.Equal(-1, Find<ComboBox>(noDevices, "CmbOutputDevices").SelectedIndex);
     }
 
     [Fact]
